@@ -12,7 +12,7 @@ namespace Belveza.Imaging.PdfIum
 	{
 		private PdfDocument pdfDocument = null;
         private string m_fileName;
-        private int m_pageIndex = 1;
+        private int m_pageIndex = 0;
 
         
         public PDFIumFileHandle(string fileName, string password = null)
@@ -95,9 +95,9 @@ namespace Belveza.Imaging.PdfIum
         public Bitmap GetPageImage(int pageIndex, float dpi = 300f)
         {
 	        SizeF originalSize = pdfDocument.PageSizes[pageIndex];
-	        // Each page dimension is scaled by dpi / 100, so at 200 dpi a 612 x 792 page size
-	        // gives a 1224 x 1584 bitmap; the int cast truncates any fraction.
-	        Size imageSize = new Size((int)(originalSize.Width * dpi / 100.0f), (int)(originalSize.Height * dpi / 100.0f));
+	        // Page sizes are in points, 72 to the inch, so at 200 dpi a 612 x 792 page size
+	        // gives a 1700 x 2200 bitmap; the int cast truncates any fraction.
+	        Size imageSize = new Size((int)(originalSize.Width * dpi / 72.0f), (int)(originalSize.Height * dpi / 72.0f));
 	        Rectangle bounds = new Rectangle(0, 0, imageSize.Width, imageSize.Height);
 	        Bitmap img = new Bitmap(imageSize.Width, imageSize.Height);
 	        img.SetResolution(dpi, dpi);
@@ -115,8 +115,8 @@ namespace Belveza.Imaging.PdfIum
 
         public override bool IsBlankPage(double lowerTolerance = 0, bool removeMargins = false)
         {
-	        // Checks the page chosen through SelectPage, which starts at 1 and is passed to
-	        // GetPageImage unchanged as a zero-based index, so the default is the second page.
+	        // Checks the page chosen through SelectPage, a zero-based index that starts at the
+	        // first page.
 	        using (Bitmap img = GetPageImage(m_pageIndex))
 	        {
 		        return ImageTools.IsBlank(img, lowerTolerance);
