@@ -11,7 +11,7 @@ namespace Belveza.Imaging.PdfIum.Example
 				Console.WriteLine(handle.GetPageCount() + " pages");
 				for (int pageIndex = 0; pageIndex < handle.GetPageCount(); pageIndex++)
 				{
-					handle.SelectPage(pageIndex);
+					handle.SelectPage(pageIndex + 1);
 					Console.WriteLine("page " + pageIndex + " blank: " + handle.IsBlankPage());
 				}
 				Console.WriteLine(handle.ConvertToPNG());

@@ -12,7 +12,7 @@ namespace Belveza.Imaging.PdfIum
 	{
 		private PdfDocument pdfDocument = null;
         private string m_fileName;
-        private int m_pageIndex = 0;
+        private int m_pageIndex = 1;
 
         
         public PDFIumFileHandle(string fileName, string password = null)
@@ -115,9 +115,9 @@ namespace Belveza.Imaging.PdfIum
 
         public override bool IsBlankPage(double lowerTolerance = 0, bool removeMargins = false)
         {
-	        // Checks the page chosen through SelectPage, a zero-based index that starts at the
-	        // first page.
-	        using (Bitmap img = GetPageImage(m_pageIndex))
+	        // Checks the page chosen through SelectPage, a one-based page number that starts at
+	        // the first page.
+	        using (Bitmap img = GetPageImage(m_pageIndex - 1))
 	        {
 		        return ImageTools.IsBlank(img, lowerTolerance);
 	        }

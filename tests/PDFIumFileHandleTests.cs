@@ -59,9 +59,11 @@ namespace Belveza.Imaging.PdfIum.Tests
 			using (PDFIumFileHandle handle = new PDFIumFileHandle("data/twopages.pdf"))
 			{
 				Assert.True(handle.IsBlankPage());
-				handle.SelectPage(1);
+				handle.SelectPage(2);
 				Assert.False(handle.IsBlankPage(20));
 				Assert.True(handle.IsBlankPage(30));
+				handle.SelectPage(1);
+				Assert.True(handle.IsBlankPage());
 			}
 		}
 	}
