@@ -12,7 +12,7 @@ namespace Belveza.Imaging.PdfIum
 	{
 		private PdfDocument pdfDocument = null;
         private string m_fileName;
-        private int m_pageIndex = 1;
+        private int m_pageNumber = 1;
 
         
         public PDFIumFileHandle(string fileName, string password = null)
@@ -117,7 +117,7 @@ namespace Belveza.Imaging.PdfIum
         {
 	        // Checks the page chosen through SelectPage, a one-based page number that starts at
 	        // the first page.
-	        using (Bitmap img = GetPageImage(m_pageIndex - 1))
+	        using (Bitmap img = GetPageImage(m_pageNumber - 1))
 	        {
 		        return ImageTools.IsBlank(img, lowerTolerance);
 	        }
@@ -126,7 +126,7 @@ namespace Belveza.Imaging.PdfIum
 
         public override void SelectPage(int pageIndex)
         {
-	        m_pageIndex = pageIndex;
+	        m_pageNumber = pageIndex;
         }
 	}
 }
